@@ -51,7 +51,7 @@ public class BallBehavior : MonoBehaviour
         Camera cam = Camera.main;
         // Half the visible world width times two; the ball scores once its x passes plus or minus
         // width/2, so this must match the real screen edges.
-        width = cam.ViewportToWorldPoint(new Vector2(1,1)).x*2;
+        width = cam.ViewportToWorldPoint(Vector2.one).x*2;
         // Speeds were tuned for a 10-unit-wide view, e.g. a 20-unit view doubles speed0 to 7.
         float scaleWidth = width/10;
         speed0 *= (scaleWidth);
@@ -64,12 +64,12 @@ public class BallBehavior : MonoBehaviour
         // Particle size and speed scale with view height over 10, unlike ball speed which scales
         // with width.
         mPS.startSize = new ParticleSystem.MinMaxCurve(
-            mPS.startSize.constantMin*cam.ViewportToWorldPoint(new Vector2(1,1)).y*2/10,
-            mPS.startSize.constantMax*cam.ViewportToWorldPoint(new Vector2(1,1)).y*2/10
+            mPS.startSize.constantMin*cam.ViewportToWorldPoint(Vector2.one).y*2/10,
+            mPS.startSize.constantMax*cam.ViewportToWorldPoint(Vector2.one).y*2/10
             );
         mPS.startSpeed = new ParticleSystem.MinMaxCurve(
-            mPS.startSpeed.constantMin*cam.ViewportToWorldPoint(new Vector2(1,1)).y*2/10,
-            mPS.startSpeed.constantMax*cam.ViewportToWorldPoint(new Vector2(1,1)).y*2/10
+            mPS.startSpeed.constantMin*cam.ViewportToWorldPoint(Vector2.one).y*2/10,
+            mPS.startSpeed.constantMax*cam.ViewportToWorldPoint(Vector2.one).y*2/10
             );
         StartCoroutine(Begin());
     }
@@ -86,7 +86,7 @@ public class BallBehavior : MonoBehaviour
         HUD.SendMessage("Count",4);
         // Resetting here restarts the speed growth for each serve.
         timeBegin = Time.time;
-        transform.position = new Vector2(0,0);
+        transform.position = Vector2.zero;
         // About plus or minus 45 degrees, so the serve never leaves too steep.
         float angle = Random.Range(-0.79f,0.79f);
         // Integer overload gives 0 or 1, so 1-2*side picks left or right.

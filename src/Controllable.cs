@@ -15,8 +15,8 @@ public class Controllable : MonoBehaviour
         /// Scale speed and height
         Camera mCam = Camera.main;
         // Speed and travel range were tuned for a view 10 units tall.
-        Speed *= (mCam.ViewportToWorldPoint(new Vector2(1,1)).y*2/10);
-        height *= (mCam.ViewportToWorldPoint(new Vector2(1,1)).y*2/10);
+        Speed *= (mCam.ViewportToWorldPoint(Vector2.one).y*2/10);
+        height *= (mCam.ViewportToWorldPoint(Vector2.one).y*2/10);
     }
 
     // Update is called once per frame
