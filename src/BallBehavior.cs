@@ -54,9 +54,9 @@ public class BallBehavior : MonoBehaviour
         width = cam.ViewportToWorldPoint(Vector2.one).x*2;
         // Speeds were tuned for a 10-unit-wide view, e.g. a 20-unit view doubles speed0 to 7.
         float scaleWidth = width/10;
-        speed0 *= (scaleWidth);
-        maxSpeed0 *= (scaleWidth);
-        minSpeed0 *= (scaleWidth);
+        speed0 *= scaleWidth;
+        maxSpeed0 *= scaleWidth;
+        minSpeed0 *= scaleWidth;
         confettis = GetComponent<ParticleSystem>();
         body = GetComponent<Rigidbody2D>();
         trail = GetComponent<TrailRenderer>();

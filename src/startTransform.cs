@@ -21,13 +21,11 @@ public class startTransform : MonoBehaviour
         {
             case ScaleType.Max:
             // Max fills the larger ratio, e.g. a 20x10 view from 10x10 gives 2 on both axes.
-            float k1 = Mathf.Max(width/OriginWidth,height/OriginHeight);
-            positionScale =Vector2.one*k1;
+            positionScale = Vector2.one*Mathf.Max(width/OriginWidth,height/OriginHeight);
             break;
             case ScaleType.Min:
             // Min keeps the object within the smaller ratio, 1 in the same example.
-            float k2 = Mathf.Min(width/OriginWidth,height/OriginHeight);
-            positionScale = Vector2.one*k2;
+            positionScale = Vector2.one*Mathf.Min(width/OriginWidth,height/OriginHeight);
             break;
             case ScaleType.Width:
             positionScale = Vector2.one*width/OriginWidth;
@@ -44,12 +42,10 @@ public class startTransform : MonoBehaviour
         switch(ScaleScale)
         {
             case ScaleType.Max:
-            float k1 = Mathf.Max(width/OriginWidth,height/OriginHeight);
-            scaleScale =Vector2.one*k1;
+            scaleScale = Vector2.one*Mathf.Max(width/OriginWidth,height/OriginHeight);
             break;
             case ScaleType.Min:
-            float k2 = Mathf.Min(width/OriginWidth,height/OriginHeight);
-            scaleScale = Vector2.one*k2;
+            scaleScale = Vector2.one*Mathf.Min(width/OriginWidth,height/OriginHeight);
             break;
             case ScaleType.Width:
             scaleScale = Vector2.one*width/OriginWidth;
