@@ -12,7 +12,7 @@ public class Controllable : MonoBehaviour
     void Start()
     {
         body = GetComponent<Rigidbody2D>();
-        /// Scale speed and height
+        // Scale speed and height
         Camera mCam = Camera.main;
         // Speed and travel range were tuned for a view 10 units tall.
         Speed *= (mCam.ViewportToWorldPoint(Vector2.one).y*2/10);
